@@ -16,7 +16,7 @@ namespace MoreGore
         {                                                                                
             // The path is relative to the game's working directory, the same path the cheat-code
             // messages refer to.
-            if (!File.Exists("scripts\\More Gore Settings.xml"))
+            if (!File.Exists("scripts/More Gore Settings.xml"))
             {
                 Utils.CreateSettings();
                 GTA.UI.Notification.Show("More Gore Settings.xml is missing. Please wait a few seconds while its created.");
@@ -55,7 +55,7 @@ namespace MoreGore
                 {
                     if (Game.Player.Character.Weapons.Current != null)
                     {
-                        Utils.AddNewWeaponToXML(Game.Player.Character.Weapons.Current.Hash);
+                        Utils.AddNewWeaponToXML((Utils.WeaponHash)Game.Player.Character.Weapons.Current.Hash);
                     }
                 }
                 if (Game.WasCheatStringJustEntered("MGReloadSettings".ToLower()))

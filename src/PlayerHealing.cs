@@ -33,9 +33,9 @@ namespace MoreGore
             Function.Call(Hash.REQUEST_ANIM_DICT, "amb@prop_human_movie_studio_light@base");
             // Deletes a medkit prop still near the right hand, so a reload does not leave a second
             // one floating beside the one SpawnMedkit creates.
-            if (World.GetClosestProp(Game.Player.Character.Bones[Bone.SKEL_R_Finger30].Position, 2) != null && World.GetClosestProp(Game.Player.Character.Bones[Bone.SKEL_R_Finger30].Position, 2).Model == "prop_ld_health_pack")
+            if (World.GetClosestProp(Game.Player.Character.Bones[Bone.SkelRightFinger30].Position, 2) != null && World.GetClosestProp(Game.Player.Character.Bones[Bone.SkelRightFinger30].Position, 2).Model == "prop_ld_health_pack")
             {
-                World.GetClosestProp(Game.Player.Character.Bones[Bone.SKEL_R_Finger30].Position, 2).Delete();
+                World.GetClosestProp(Game.Player.Character.Bones[Bone.SkelRightFinger30].Position, 2).Delete();
             }
             // A multiplier of 0 turns off the game's own health regeneration, which leaves this
             // script's healing as the only source when regen is disabled.

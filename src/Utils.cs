@@ -275,7 +275,7 @@ namespace MoreGore
 		public static void AddNewWeaponToXML(Utils.WeaponHash weapon)
 		{
 			XmlDocument xmlDocument = new XmlDocument();
-			xmlDocument.Load("scripts\\More Gore Settings.xml");
+			xmlDocument.Load("scripts/More Gore Settings.xml");
 			bool flag = false;
 			// Every matching entry is visited, so a hash listed twice shows the notice twice; the
 			// hash is compared as its enum name.
@@ -322,14 +322,13 @@ namespace MoreGore
 					// The notice names the player's currently held weapon, which can differ from
 					// the weapon argument.
 					GTA.UI.Notification.Show("~r~" + Game.Player.Character.Weapons.Current.Hash.ToString() + "~w~ has been added to More Gore Settings.xml! \r\nPlease wait a few seconds so More Gore Settings.xml can be reloaded.", false);
-					// The XmlWriter is not disposed here, so the file handle may stay open until
-					// finalization; IsFileLocked in LoadSettings then returns true and loading is
-					// skipped until it is released.
-					xmlDocument.Save(XmlWriter.Create("scripts\\More Gore Settings.xml", new XmlWriterSettings
+					// The writer is disposed at once, so the file is closed before LoadSettings checks it.
+					using (XmlWriter writer = XmlWriter.Create("scripts/More Gore Settings.xml", new XmlWriterSettings
 					{
 						Indent = true,
 						NewLineOnAttributes = true
-					}));
+					}))
+						xmlDocument.Save(writer);
 					// Clearing this flag asks for the settings to be reloaded on a later pass.
 					Main.settingsLoaded = false;
 				}
@@ -541,11 +540,12 @@ namespace MoreGore
 				newChild7.Attributes.Append(xmlAttribute54);
 				xmlNode3.AppendChild(newChild7);
 			}
-			xmlDocument.Save(XmlWriter.Create("scripts\\More Gore Settings.xml", new XmlWriterSettings
+			using (XmlWriter writer = XmlWriter.Create("scripts/More Gore Settings.xml", new XmlWriterSettings
 			{
 				Indent = true,
 				NewLineOnAttributes = true
-			}));
+			}))
+				xmlDocument.Save(writer);
 		}
 
 		/// <summary>
@@ -554,13 +554,13 @@ namespace MoreGore
 		/// </summary>
 		public static void LoadSettings()
 		{
-			if (!Utils.IsFileLocked(new FileInfo("scripts\\More Gore Settings.xml")))
+			if (!Utils.IsFileLocked(new FileInfo("scripts/More Gore Settings.xml")))
 			{
 				// The weapon list is cleared before the document is loaded, so a load failure
 				// after this point leaves weaponBleed empty.
 				weaponBleed.Clear();
 				XmlDocument xmlDocument = new XmlDocument();
-				xmlDocument.Load("scripts\\More Gore Settings.xml");
+				xmlDocument.Load("scripts/More Gore Settings.xml");
 				foreach (object obj in xmlDocument.SelectNodes("//Options/Healing"))
 				{
 					XmlNode xmlNode = (XmlNode)obj;
@@ -600,6 +600,7 @@ namespace MoreGore
 					PlayerHealing.playerHealAmount = float.Parse(xmlNode.Attributes["PlayerHealAmount"].Value, System.Globalization.CultureInfo.InvariantCulture);
 					PlayerHealing.playHealingAnimation = bool.Parse(xmlNode.Attributes["PlayHealingAnimation"].Value);
 					PlayerHealing.canPlayerRegenHealth = bool.Parse(xmlNode.Attributes["CanPlayerRegenHealth"].Value);
+					Function.Call(Hash.SET_PLAYER_HEALTH_RECHARGE_MULTIPLIER, Game.Player, PlayerHealing.canPlayerRegenHealth ? 1f : 0f);
 					PlayerHealing.instantHeal = bool.Parse(xmlNode.Attributes["InstantHeal"].Value);
 					PlayerHealing.clearBloodDamageAtFullHealth = bool.Parse(xmlNode.Attributes["ClearBloodDamageAtFullHealth"].Value);
 				}
@@ -835,7 +836,8 @@ namespace MoreGore
 			NightVision = 2803906140U,
 			Parachute = 4222310262U,
 			ServiceRifle = 3520460075U,
-			PrecisionRifle = 1853742572U
+			PrecisionRifle = 1853742572U,
+			ExplosiveMinigun = 3688166059U
 		}
 
 		/// <summary>
