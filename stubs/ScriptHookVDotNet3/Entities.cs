@@ -240,7 +240,7 @@ namespace GTA
         {
             if (ped.AnimTime(dict, name) > 0)
             {
-                ped.Anim = null;
+                ped.ClearAnim();
                 World.Report($"{ped}: anim {dict} {name} cleared");
             }
         }
@@ -249,6 +249,7 @@ namespace GTA
     public sealed class Ped : Entity
     {
         readonly Stopwatch animClock = new Stopwatch();
+        string anim;
         int animMilliseconds;
 
         public Ped(Vector3 position, bool isPlayer) : base("ped", position)
@@ -299,8 +300,8 @@ namespace GTA
 
         public int BloodClears { get; private set; }
 
-        /// <summary>The anim started last, as "dict name"; it plays for its duration.</summary>
-        public string Anim { get; internal set; }
+        /// <summary>The anim playing, as "dict name": one plays for its duration or until cleared.</summary>
+        public string Anim => animClock.ElapsedMilliseconds < animMilliseconds ? anim : null;
 
         public bool IsInVehicle() => InVehicle;
 
@@ -341,21 +342,23 @@ namespace GTA
 
         internal void PlayAnim(string dict, string name, int milliseconds)
         {
-            Anim = dict + " " + name;
+            anim = dict + " " + name;
             animMilliseconds = milliseconds;
             animClock.Restart();
-            World.Report($"{this}: anim {Anim} started for {milliseconds} ms");
+            World.Report($"{this}: anim {anim} started for {milliseconds} ms");
         }
 
         /// <summary>The share of the anim's duration played so far; 0 when it is not playing.</summary>
         internal float AnimTime(string dict, string name)
         {
-            if (Anim != dict + " " + name || animClock.ElapsedMilliseconds >= animMilliseconds)
+            if (Anim != dict + " " + name)
             {
                 return 0f;
             }
             return (float)(animClock.Elapsed.TotalMilliseconds / animMilliseconds);
         }
+
+        internal void ClearAnim() => animMilliseconds = 0;
 
         internal void ApplyDamagePack(string pack)
         {
