@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using GTA;
 using MoreGore;
@@ -10,58 +11,42 @@ namespace MoreGore.Tests
         const int Spine = 11816;
         const int Head = 31086;
 
-        [Fact]
-        public void VehicleHitGivesPacksByTierAndABleedingWound()
+        /// <summary>Vehicle hits and falls: packs by the speed tier, a wound from the bleed speed on.</summary>
+        static void AssertHit(Action<Ped> hit, int packs, double rate)
         {
             Load();
             Ped ped = AddPed();
-            ped.HitByVehicle(30f, Spine, 10f);
+            hit(ped);
             Tick();
-            Assert.Single(ped.DamagePacks);
-            Assert.Equal(90, Rate(ped, Spine));
+            Assert.Equal(packs, ped.DamagePacks.Count);
+            if (packs == 4)
+            {
+                Assert.Contains("Fall", ped.DamagePacks);
+            }
+            Assert.Equal(rate, HasWound(ped, Spine) ? Rate(ped, Spine) : 0);
         }
 
         [Theory]
+        [InlineData(30f, 1, 90)]
         [InlineData(14.9f, 0, 0)]
         [InlineData(24.9f, 2, 0)]
         [InlineData(25f, 2, 60)]
         [InlineData(45f, 1, 115)]
         [InlineData(45.1f, 4, 115)]
-        public void VehicleSpeedTiersAndBleedSpeed(float speed, int packs, double rate)
+        public void VehicleHitGivesPacksBySpeedTierAndAWoundFromTheBleedSpeed(float speed, int packs, double rate)
         {
-            Load();
-            Ped ped = AddPed();
-            ped.HitByVehicle(speed, Spine, 10f);
-            Tick();
-            Assert.Equal(packs, ped.DamagePacks.Count);
-            Assert.Equal(packs == 4, ped.DamagePacks.Contains("Fall"));
-            Assert.Equal(rate, HasWound(ped, Spine) ? Rate(ped, Spine) : 0);
-        }
-
-        [Fact]
-        public void FallGivesPacksByTierAndABleedingWound()
-        {
-            Load();
-            Ped ped = AddPed();
-            ped.Fall(30f, Spine, 10f);
-            Tick();
-            Assert.Single(ped.DamagePacks);
-            Assert.Equal(40, Rate(ped, Spine));
+            AssertHit(ped => ped.HitByVehicle(speed, Spine, 10f), packs, rate);
         }
 
         [Theory]
+        [InlineData(30f, 1, 40)]
         [InlineData(15f, 0, 0)]
         [InlineData(24.9f, 2, 0)]
         [InlineData(40f, 1, 60)]
         [InlineData(46f, 4, 60)]
-        public void FallSpeedTiersAndBleedSpeed(float speed, int packs, double rate)
+        public void FallGivesPacksBySpeedTierAndAWoundFromTheBleedSpeed(float speed, int packs, double rate)
         {
-            Load();
-            Ped ped = AddPed();
-            ped.Fall(speed, Spine, 10f);
-            Tick();
-            Assert.Equal(packs, ped.DamagePacks.Count);
-            Assert.Equal(rate, HasWound(ped, Spine) ? Rate(ped, Spine) : 0);
+            AssertHit(ped => ped.Fall(speed, Spine, 10f), packs, rate);
         }
 
         [Fact]

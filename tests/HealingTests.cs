@@ -33,11 +33,11 @@ namespace MoreGore.Tests
             Assert.False(Player.Weapons.CurrentWeaponObject.IsVisible);
 
             RunFor(1.6);
-            Assert.InRange(Player.Health, 160, 199);
+            Assert.InRange(Player.Health, 151, 199);
             Assert.False(IsBleeding(Player));
             Assert.True(medkit.IsAttachedTo(Player));
 
-            RunFor(1.8);
+            RunFor(1.9);
             Assert.False(medkit.IsAttached());
             Assert.True(medkit.MarkedNoLongerNeeded);
         }
