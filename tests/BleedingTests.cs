@@ -7,9 +7,6 @@ namespace MoreGore.Tests
 {
     public class BleedingTests : GameTest
     {
-        const int Spine = 11816;
-        const int Head = 31086;
-
         static Ped Shot(float x, int bone, float damage)
         {
             Ped ped = AddPed(x);

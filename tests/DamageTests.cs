@@ -8,9 +8,6 @@ namespace MoreGore.Tests
 {
     public class DamageTests : GameTest
     {
-        const int Spine = 11816;
-        const int Head = 31086;
-
         /// <summary>Vehicle hits and falls: packs by the speed tier, a wound from the bleed speed on.</summary>
         static void AssertHit(Action<Ped> hit, int packs, double rate)
         {

@@ -21,6 +21,8 @@ namespace MoreGore.Tests
     public abstract class GameTest : IDisposable
     {
         protected const string SettingsFile = "scripts/More Gore Settings.xml";
+        protected const int Spine = 11816;
+        protected const int Head = 31086;
         static readonly string startFolder = Directory.GetCurrentDirectory();
         readonly string gameFolder = Path.Combine(Path.GetTempPath(), "moregore-" + Guid.NewGuid().ToString("N"));
         protected readonly List<string> effects = new List<string>();
