@@ -196,28 +196,28 @@ namespace MoreGore
 								{
 									if (vehicle.Speed <= maxVehSpeedForSmallDamage)
 									{
-										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(new Random().Next(0, smallDamage.Length)), 0, 1);
-										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(new Random().Next(0, smallDamage.Length)), 0, 1);
+										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(Utils.random.Next(0, smallDamage.Length)), 0, 1);
+										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(Utils.random.Next(0, smallDamage.Length)), 0, 1);
 										vehBloodSizes = new float[] { vehSmallBloodSizeMin, vehSmallBloodSizeMax };
 										vehBleedRate = vehSmallBleedRate;
 									}
 									else if (vehicle.Speed <= maxVehSpeedForMediumDamage && vehicle.Speed > maxVehSpeedForSmallDamage)
 									{
-										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)mediumDamage.GetValue(new Random().Next(0, mediumDamage.Length)), 0, 1);
+										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)mediumDamage.GetValue(Utils.random.Next(0, mediumDamage.Length)), 0, 1);
 										vehBloodSizes = new float[] { vehMediumBloodSizeMin, vehMediumBloodSizeMax };
 										vehBleedRate = vehMediumBleedRate;
 									}
 									else if (vehicle.Speed <= maxVehSpeedForLargeDamage && vehicle.Speed > maxVehSpeedForMediumDamage)
 									{
-										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)largeDamage.GetValue(new Random().Next(0, largeDamage.Length)), 0, 1);
+										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)largeDamage.GetValue(Utils.random.Next(0, largeDamage.Length)), 0, 1);
 										vehBloodSizes = new float[] { vehLargeBloodSizeMin, vehLargeBloodSizeMax };
 										vehBleedRate = vehLargeBleedRate;
 									}
 									else
 									{
-										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(new Random().Next(0, smallDamage.Length)), 0, 1);
-										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)mediumDamage.GetValue(new Random().Next(0, mediumDamage.Length)), 0, 1);
-										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)largeDamage.GetValue(new Random().Next(0, largeDamage.Length)), 0, 1);
+										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(Utils.random.Next(0, smallDamage.Length)), 0, 1);
+										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)mediumDamage.GetValue(Utils.random.Next(0, mediumDamage.Length)), 0, 1);
+										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)largeDamage.GetValue(Utils.random.Next(0, largeDamage.Length)), 0, 1);
 										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, "Fall", 0, 1);
 										vehBloodSizes = new float[] { vehLargeBloodSizeMin, vehLargeBloodSizeMax };
 										vehBleedRate = vehLargeBleedRate;
@@ -322,34 +322,36 @@ namespace MoreGore
 						}
 
 						// Falls and impacts not caused by a vehicle: the ped must be ragdolling,
-						// moving faster than minPedFNCSpeed, and touching something. The tiers use
-						// the ped's own speed, with the same rules as the vehicle tiers.
-						if (ped.IsRagdoll && ped.Speed > minPedFNCSpeed && ped.HasCollided)
+						// moving faster than minPedFNCSpeed, touching something, and damaged on a
+						// bone since the last one was cleared, so an impact counts once however many
+						// ticks the ragdoll lasts. The tiers use the ped's own speed, with the same
+						// rules as the vehicle tiers.
+						if (ped.IsRagdoll && ped.Speed > minPedFNCSpeed && ped.HasCollided && Function.Call<bool>(Hash.GET_PED_LAST_DAMAGE_BONE, ped, new OutputArgument()))
 						{
 							if (ped.Speed <= maxPedFNCSpeedForSmallDamage)
 							{
-								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(new Random().Next(0, smallDamage.Length)), 0, 1);
-								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(new Random().Next(0, smallDamage.Length)), 0, 1);
+								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(Utils.random.Next(0, smallDamage.Length)), 0, 1);
+								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(Utils.random.Next(0, smallDamage.Length)), 0, 1);
 								pedFNCBloodSizes = new float[] { pedFNCSmallBloodSizeMin, pedFNCSmallBloodSizeMax };
 								pedFNCBleedRate = pedFNCSmallBleedRate;
 							}
 							else if (ped.Speed <= maxPedFNCSpeedForMediumDamage && ped.Speed > maxPedFNCSpeedForSmallDamage)
 							{
-								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)mediumDamage.GetValue(new Random().Next(0, mediumDamage.Length)), 0, 1);
+								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)mediumDamage.GetValue(Utils.random.Next(0, mediumDamage.Length)), 0, 1);
 								pedFNCBloodSizes = new float[] { pedFNCMediumBloodSizeMin, pedFNCMediumBloodSizeMax };
 								pedFNCBleedRate = pedFNCMediumBleedRate;
 							}
 							else if(ped.Speed <= maxPedFNCSpeedForLargeDamage && ped.Speed > maxPedFNCSpeedForMediumDamage)
 							{
-								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)largeDamage.GetValue(new Random().Next(0, largeDamage.Length)), 0, 1);
+								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)largeDamage.GetValue(Utils.random.Next(0, largeDamage.Length)), 0, 1);
 								pedFNCBloodSizes = new float[] { pedFNCLargeBloodSizeMin, pedFNCLargeBloodSizeMax};
 								pedFNCBleedRate = pedFNCLargeBleedRate;
 							}
 							else
 							{
-								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(new Random().Next(0, smallDamage.Length)), 0, 1);
-								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)mediumDamage.GetValue(new Random().Next(0, mediumDamage.Length)), 0, 1);
-								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)largeDamage.GetValue(new Random().Next(0, largeDamage.Length)), 0, 1);
+								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(Utils.random.Next(0, smallDamage.Length)), 0, 1);
+								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)mediumDamage.GetValue(Utils.random.Next(0, mediumDamage.Length)), 0, 1);
+								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)largeDamage.GetValue(Utils.random.Next(0, largeDamage.Length)), 0, 1);
 								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, "Fall", 0, 1);
 
 								pedFNCBloodSizes = new float[] { pedFNCLargeBloodSizeMin, pedFNCLargeBloodSizeMax };
@@ -444,12 +446,12 @@ namespace MoreGore
 					{
 						if (expWeapons.Contains(ped.GetLastWeaponDamagedBy()))
 						{
-							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(new Random().Next(0, smallDamage.Length)), 0, 1);
-							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(new Random().Next(0, smallDamage.Length)), 0, 1);
-							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(new Random().Next(0, smallDamage.Length)), 0, 1);
-							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)mediumDamage.GetValue(new Random().Next(0, mediumDamage.Length)), 0, 1);
-							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)mediumDamage.GetValue(new Random().Next(0, mediumDamage.Length)), 0, 1);
-							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)largeDamage.GetValue(new Random().Next(0, largeDamage.Length)), 0, 1);
+							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(Utils.random.Next(0, smallDamage.Length)), 0, 1);
+							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(Utils.random.Next(0, smallDamage.Length)), 0, 1);
+							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(Utils.random.Next(0, smallDamage.Length)), 0, 1);
+							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)mediumDamage.GetValue(Utils.random.Next(0, mediumDamage.Length)), 0, 1);
+							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)mediumDamage.GetValue(Utils.random.Next(0, mediumDamage.Length)), 0, 1);
+							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)largeDamage.GetValue(Utils.random.Next(0, largeDamage.Length)), 0, 1);
 							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, "Explosion_Large", 0, 1);
 						}
 

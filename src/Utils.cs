@@ -237,10 +237,9 @@ namespace MoreGore
 
 		public static float NextFloat(float min, float max)
 		{
-			// A new Random is created on every call; calls made within the same tick can share a
-			// seed and return the same value. The result lies in [min, max), e.g. min 0.05 and max
-			// 0.25 give 0.05 plus a fraction of 0.2.
-			double num = new Random().NextDouble() * (double)(max - min) + (double)min;
+			// The result lies in [min, max), e.g. min 0.05 and max 0.25 give 0.05 plus a fraction
+			// of 0.2.
+			double num = random.NextDouble() * (double)(max - min) + (double)min;
 			return (float)num;
 		}
 
@@ -682,9 +681,9 @@ namespace MoreGore
 						}
 						catch
 						{
-							// When both parses fail, wpnHash stays 0 and the entry is still added
-							// under hash 0 if no hash-0 entry exists yet.
+							// When both parses fail, the entry is skipped.
 							GTA.UI.Notification.Show(xmlNode7.Attributes["Hash"].Value + " is not a valid weapon or is not currently supported by More Gore. Refer to the ReadMe for a guide on how to possibly add this weapon to the .xml yourself.", false);
+							continue;
 						}
 					}
 					double item = double.Parse(xmlNode7.Attributes["BleedRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
@@ -725,6 +724,12 @@ namespace MoreGore
 		/// methods above read it.
 		/// </summary>
 		public static List<Tuple<Utils.WeaponHash, double, double, float[], float[]>> weaponBleed = new List<Tuple<Utils.WeaponHash, double, double, float[], float[]>>();
+
+		/// <summary>
+		/// One generator for the scripts' random packs and sizes: instances created back to back
+		/// share a time seed and would repeat the same values.
+		/// </summary>
+		public static Random random = new Random();
 
 		/// <summary>
 		/// Names here are matched against the Hash text in the XML, so renaming a member breaks

@@ -47,6 +47,23 @@ namespace MoreGore.Tests
         }
 
         [Fact]
+        public void FallThatLastsSeveralTicksCountsOnce()
+        {
+            Load();
+            Ped ped = AddPed();
+            ped.Fall(30f, Spine, 10f);
+            for (int i = 0; i < 4; i++)
+            {
+                Tick();
+                ped.IsRagdoll = ped.HasCollided = true;
+                ped.Speed = 30f;
+            }
+            Assert.Single(ped.DamagePacks);
+            Assert.Equal(new[] { Tuple.Create(ped, Spine) }, Main.pedWoundBleedRates.Keys);
+            Assert.Equal(40, Rate(ped, Spine));
+        }
+
+        [Fact]
         public void WeaponHitOpensAWoundWithBodyOrHeadshotValues()
         {
             Load();
