@@ -681,7 +681,7 @@ namespace MoreGore
 
 						if (woundedPedAndBone.Item1.IsDead)
 						{
-							Function.Call((Hash)0x7A73D05A607734C7, woundedPedAndBone.Item1);
+							Function.Call(Hash.STOP_CURRENT_PLAYING_SPEECH, woundedPedAndBone.Item1);
 						}
 						else
 						{

@@ -15,7 +15,7 @@ namespace MoreGore
 	{
 		public static Vector3 GetPedBonePosition(this Ped p, int bone)
 		{
-			return Function.Call<Vector3>((Hash)0x17C07FC640E86B4E, new InputArgument[]
+			return Function.Call<Vector3>(Hash.GET_PED_BONE_COORDS, new InputArgument[]
 			{
 				p,
 				bone,
@@ -28,7 +28,7 @@ namespace MoreGore
 		public static int GetLastDamagedBone(this Ped p)
 		{
 			var b = new OutputArgument();
-			Function.Call<bool>((Hash)0xD75960F6BD9EA49C, new InputArgument[]
+			Function.Call<bool>(Hash.GET_PED_LAST_DAMAGE_BONE, new InputArgument[]
 			{
 				p,
 				b
@@ -46,7 +46,7 @@ namespace MoreGore
 
 		public static float GetAnimTime(string animDict, string animName)
 		{
-			return Function.Call<float>((Hash)0x346D81500D088F42, new InputArgument[]
+			return Function.Call<float>(Hash.GET_ENTITY_ANIM_CURRENT_TIME, new InputArgument[]
 			{
 				Game.Player.Character,
 				animDict,
@@ -108,12 +108,12 @@ namespace MoreGore
 					// argument values 160 and 2.
 					return Game.Player.CanControlCharacter
 						&& !Game.Player.Character.IsGettingUp
-						&& !Function.Call<bool>((Hash)12715354110265278805UL, new InputArgument[]
+						&& !Function.Call<bool>(Hash.GET_IS_TASK_ACTIVE, new InputArgument[]
 						{
 							Game.Player.Character,
 							160
 						})
-						&& !Function.Call<bool>((Hash)12715354110265278805UL, new InputArgument[]
+						&& !Function.Call<bool>(Hash.GET_IS_TASK_ACTIVE, new InputArgument[]
 						{
 							Game.Player.Character,
 							2
@@ -201,7 +201,7 @@ namespace MoreGore
 
 		public static WeaponGroup GetWeaponsGroup(this Utils.WeaponHash w)
 		{
-			return Function.Call<WeaponGroup>((Hash)0xC3287EE3050FB74C, new InputArgument[]
+			return Function.Call<WeaponGroup>(Hash.GET_WEAPONTYPE_GROUP, new InputArgument[]
 			{
 				w
 			});
@@ -210,7 +210,7 @@ namespace MoreGore
 		public static void CreateDecal(Vector3 pos, Utils.DecalTypes decalType, float width = 1f, float height = 1f, float rCoef = 0.1f, float gCoef = 0.1f, float bCoef = 0.1f, float opacity = 1f, float timeout = 20f)
 		{
 			// The decal's Z is also snapped to ground height, so any Z in pos is ignored.
-			Function.Call<int>((Hash)0xB302244A1839BDAD, new InputArgument[]
+			Function.Call<int>(Hash.ADD_DECAL, new InputArgument[]
 			{
 				(int)decalType,
 				pos.X,
