@@ -560,157 +560,150 @@ namespace MoreGore
 				weaponBleed.Clear();
 				XmlDocument xmlDocument = new XmlDocument();
 				xmlDocument.Load("scripts/More Gore Settings.xml");
-				foreach (object obj in xmlDocument.SelectNodes("//Options/Healing"))
+				foreach (XmlNode healing in xmlDocument.SelectNodes("//Options/Healing"))
 				{
-					XmlNode xmlNode = (XmlNode)obj;
 					try
 					{
 						// Only the three input bindings fall back to defaults when invalid; a
 						// missing or badly formatted number or bool elsewhere throws out of
 						// LoadSettings and settingsLoaded stays false.
-						PlayerHealing.playerHealKey = (Keys)Enum.Parse(typeof(Keys), xmlNode.Attributes["PlayerHealKey"].Value);
+						PlayerHealing.playerHealKey = (Keys)Enum.Parse(typeof(Keys), healing.Attributes["PlayerHealKey"].Value);
 					}
 					catch
 					{
-						GTA.UI.Notification.Show(xmlNode.Attributes["PlayerHealKey"].Value + " is not a valid key!", false);
+						GTA.UI.Notification.Show(healing.Attributes["PlayerHealKey"].Value + " is not a valid key!", false);
 						PlayerHealing.playerHealKey = Keys.H;
 					}
 					try
 					{
-						PlayerHealing.playerHealButtonModifier = (Utils.ControllerKeybinds)Enum.Parse(typeof(Utils.ControllerKeybinds), xmlNode.Attributes["PlayerHealButtonModifier"].Value);
+						PlayerHealing.playerHealButtonModifier = (Utils.ControllerKeybinds)Enum.Parse(typeof(Utils.ControllerKeybinds), healing.Attributes["PlayerHealButtonModifier"].Value);
 					}
 					catch
 					{
-						GTA.UI.Notification.Show(xmlNode.Attributes["PlayerHealButtonModifier"].Value + " is not a valid button! Check the readme for a list of available buttons.", false);
+						GTA.UI.Notification.Show(healing.Attributes["PlayerHealButtonModifier"].Value + " is not a valid button! Check the readme for a list of available buttons.", false);
 						PlayerHealing.playerHealButtonModifier = Utils.ControllerKeybinds.DPadRight;
 					}
 					try
 					{
-						PlayerHealing.playerHealButton = (Utils.ControllerKeybinds)Enum.Parse(typeof(Utils.ControllerKeybinds), xmlNode.Attributes["PlayerHealButton"].Value);
+						PlayerHealing.playerHealButton = (Utils.ControllerKeybinds)Enum.Parse(typeof(Utils.ControllerKeybinds), healing.Attributes["PlayerHealButton"].Value);
 					}
 					catch
 					{
-						GTA.UI.Notification.Show(xmlNode.Attributes["PlayerHealButton"].Value + " is not a valid button! Check the readme for a list of available buttons.", false);
+						GTA.UI.Notification.Show(healing.Attributes["PlayerHealButton"].Value + " is not a valid button! Check the readme for a list of available buttons.", false);
 						PlayerHealing.playerHealButton = Utils.ControllerKeybinds.A;
 					}
 					// Numbers are parsed with the invariant culture so "0.12" reads the same on
 					// systems that use a comma as the decimal separator; bool.Parse accepts "True"
 					// or "False" in any case.
-					PlayerHealing.playerHealAmount = float.Parse(xmlNode.Attributes["PlayerHealAmount"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					PlayerHealing.playHealingAnimation = bool.Parse(xmlNode.Attributes["PlayHealingAnimation"].Value);
-					PlayerHealing.canPlayerRegenHealth = bool.Parse(xmlNode.Attributes["CanPlayerRegenHealth"].Value);
+					PlayerHealing.playerHealAmount = float.Parse(healing.Attributes["PlayerHealAmount"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					PlayerHealing.playHealingAnimation = bool.Parse(healing.Attributes["PlayHealingAnimation"].Value);
+					PlayerHealing.canPlayerRegenHealth = bool.Parse(healing.Attributes["CanPlayerRegenHealth"].Value);
 					Function.Call(Hash.SET_PLAYER_HEALTH_RECHARGE_MULTIPLIER, Game.Player, PlayerHealing.canPlayerRegenHealth ? 1f : 0f);
-					PlayerHealing.instantHeal = bool.Parse(xmlNode.Attributes["InstantHeal"].Value);
-					PlayerHealing.clearBloodDamageAtFullHealth = bool.Parse(xmlNode.Attributes["ClearBloodDamageAtFullHealth"].Value);
+					PlayerHealing.instantHeal = bool.Parse(healing.Attributes["InstantHeal"].Value);
+					PlayerHealing.clearBloodDamageAtFullHealth = bool.Parse(healing.Attributes["ClearBloodDamageAtFullHealth"].Value);
 				}
-				foreach (object obj2 in xmlDocument.SelectNodes("//Options/Other"))
+				foreach (XmlNode other in xmlDocument.SelectNodes("//Options/Other"))
 				{
-					XmlNode xmlNode2 = (XmlNode)obj2;
-					Main.canPedWrithe = bool.Parse(xmlNode2.Attributes["CanPedWrithe"].Value);
-					Main.pedHealthToPlayInjuredOnGroundRagdoll = float.Parse(xmlNode2.Attributes["PedHealthToPlayInjuredRagdoll"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.canPedPlayInjuredPainAudio = bool.Parse(xmlNode2.Attributes["CanPedPlayInjuredPainAudio"].Value);
-					Main.canPlayerBleed = bool.Parse(xmlNode2.Attributes["CanPlayerBleed"].Value);
+					Main.canPedWrithe = bool.Parse(other.Attributes["CanPedWrithe"].Value);
+					Main.pedHealthToPlayInjuredOnGroundRagdoll = float.Parse(other.Attributes["PedHealthToPlayInjuredRagdoll"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.canPedPlayInjuredPainAudio = bool.Parse(other.Attributes["CanPedPlayInjuredPainAudio"].Value);
+					Main.canPlayerBleed = bool.Parse(other.Attributes["CanPlayerBleed"].Value);
 				}
-				foreach (object obj3 in xmlDocument.SelectNodes("//Options/BloodAppearance"))
+				foreach (XmlNode bloodAppearance in xmlDocument.SelectNodes("//Options/BloodAppearance"))
 				{
-					XmlNode xmlNode3 = (XmlNode)obj3;
-					Main.bloodR = float.Parse(xmlNode3.Attributes["Red"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.bloodG = float.Parse(xmlNode3.Attributes["Green"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.bloodB = float.Parse(xmlNode3.Attributes["Blue"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.bloodOpacity = float.Parse(xmlNode3.Attributes["Opacity"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.bloodTimeout = float.Parse(xmlNode3.Attributes["Timeout"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.bloodR = float.Parse(bloodAppearance.Attributes["Red"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.bloodG = float.Parse(bloodAppearance.Attributes["Green"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.bloodB = float.Parse(bloodAppearance.Attributes["Blue"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.bloodOpacity = float.Parse(bloodAppearance.Attributes["Opacity"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.bloodTimeout = float.Parse(bloodAppearance.Attributes["Timeout"].Value, System.Globalization.CultureInfo.InvariantCulture);
 				}
-				foreach (object obj4 in xmlDocument.SelectNodes("//Options/BleedOut"))
+				foreach (XmlNode bleedOut in xmlDocument.SelectNodes("//Options/BleedOut"))
 				{
-					XmlNode xmlNode4 = (XmlNode)obj4;
-					Main.bleedoutHealthLossRate = float.Parse(xmlNode4.Attributes["HealthLossRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.playerBleedoutHealthLoss = float.Parse(xmlNode4.Attributes["PlayerHealthLossRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.bleedoutHealthLossRate = float.Parse(bleedOut.Attributes["HealthLossRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.playerBleedoutHealthLoss = float.Parse(bleedOut.Attributes["PlayerHealthLossRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
 				}
-				foreach (object obj5 in xmlDocument.SelectNodes("//Options/Vehicles"))
+				foreach (XmlNode vehicles in xmlDocument.SelectNodes("//Options/Vehicles"))
 				{
-					XmlNode xmlNode5 = (XmlNode)obj5;
-					Main.vehMinSpeedForBleed = float.Parse(xmlNode5.Attributes["MinimumSpeedForBleed"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.minVehSpeed = float.Parse(xmlNode5.Attributes["MinimumSpeed"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.maxVehSpeedForSmallDamage = float.Parse(xmlNode5.Attributes["MaximumSpeedForSmallDamage"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.maxVehSpeedForMediumDamage = float.Parse(xmlNode5.Attributes["MaximumSpeedForMediumDamage"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.maxVehSpeedForLargeDamage = float.Parse(xmlNode5.Attributes["MaximumSpeedForLargeDamage"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.vehSmallBleedRate = float.Parse(xmlNode5.Attributes["SmallDamageBleedRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.vehMediumBleedRate = float.Parse(xmlNode5.Attributes["MediumDamageBleedRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.vehLargeBleedRate = float.Parse(xmlNode5.Attributes["LargeDamageBleedRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.vehSmallBloodSizeMin = float.Parse(xmlNode5.Attributes["SmallDamageMinimumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.vehSmallBloodSizeMax = float.Parse(xmlNode5.Attributes["SmallDamageMaximumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.vehMediumBloodSizeMin = float.Parse(xmlNode5.Attributes["MediumDamageMinimumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.vehMediumBloodSizeMax = float.Parse(xmlNode5.Attributes["MediumDamageMaximumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.vehLargeBloodSizeMin = float.Parse(xmlNode5.Attributes["LargeDamageMinimumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.vehLargeBloodSizeMax = float.Parse(xmlNode5.Attributes["LargeDamageMaximumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.vehMinSpeedForBleed = float.Parse(vehicles.Attributes["MinimumSpeedForBleed"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.minVehSpeed = float.Parse(vehicles.Attributes["MinimumSpeed"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.maxVehSpeedForSmallDamage = float.Parse(vehicles.Attributes["MaximumSpeedForSmallDamage"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.maxVehSpeedForMediumDamage = float.Parse(vehicles.Attributes["MaximumSpeedForMediumDamage"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.maxVehSpeedForLargeDamage = float.Parse(vehicles.Attributes["MaximumSpeedForLargeDamage"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.vehSmallBleedRate = float.Parse(vehicles.Attributes["SmallDamageBleedRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.vehMediumBleedRate = float.Parse(vehicles.Attributes["MediumDamageBleedRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.vehLargeBleedRate = float.Parse(vehicles.Attributes["LargeDamageBleedRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.vehSmallBloodSizeMin = float.Parse(vehicles.Attributes["SmallDamageMinimumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.vehSmallBloodSizeMax = float.Parse(vehicles.Attributes["SmallDamageMaximumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.vehMediumBloodSizeMin = float.Parse(vehicles.Attributes["MediumDamageMinimumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.vehMediumBloodSizeMax = float.Parse(vehicles.Attributes["MediumDamageMaximumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.vehLargeBloodSizeMin = float.Parse(vehicles.Attributes["LargeDamageMinimumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.vehLargeBloodSizeMax = float.Parse(vehicles.Attributes["LargeDamageMaximumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
 				}
-				foreach (object obj6 in xmlDocument.SelectNodes("//Options/FallsNCollisions"))
+				foreach (XmlNode fallsNCollisions in xmlDocument.SelectNodes("//Options/FallsNCollisions"))
 				{
-					XmlNode xmlNode6 = (XmlNode)obj6;
-					Main.pedFNCMinSpeedForBleed = float.Parse(xmlNode6.Attributes["MinimumSpeedForBleed"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.minPedFNCSpeed = float.Parse(xmlNode6.Attributes["MinimumSpeed"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.maxPedFNCSpeedForSmallDamage = float.Parse(xmlNode6.Attributes["MaximumSpeedForSmallDamage"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.maxPedFNCSpeedForMediumDamage = float.Parse(xmlNode6.Attributes["MaximumSpeedForMediumDamage"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.maxPedFNCSpeedForLargeDamage = float.Parse(xmlNode6.Attributes["MaximumSpeedForLargeDamage"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.pedFNCSmallBleedRate = float.Parse(xmlNode6.Attributes["SmallDamageBleedRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.pedFNCMediumBleedRate = float.Parse(xmlNode6.Attributes["MediumDamageBleedRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.pedFNCLargeBleedRate = float.Parse(xmlNode6.Attributes["LargeDamageBleedRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.pedFNCSmallBloodSizeMin = float.Parse(xmlNode6.Attributes["SmallDamageMinimumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.pedFNCSmallBloodSizeMax = float.Parse(xmlNode6.Attributes["SmallDamageMaximumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.pedFNCMediumBloodSizeMin = float.Parse(xmlNode6.Attributes["MediumDamageMinimumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.pedFNCMediumBloodSizeMax = float.Parse(xmlNode6.Attributes["MediumDamageMaximumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.pedFNCLargeBloodSizeMin = float.Parse(xmlNode6.Attributes["LargeDamageMinimumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					Main.pedFNCLargeBloodSizeMax = float.Parse(xmlNode6.Attributes["LargeDamageMaximumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.pedFNCMinSpeedForBleed = float.Parse(fallsNCollisions.Attributes["MinimumSpeedForBleed"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.minPedFNCSpeed = float.Parse(fallsNCollisions.Attributes["MinimumSpeed"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.maxPedFNCSpeedForSmallDamage = float.Parse(fallsNCollisions.Attributes["MaximumSpeedForSmallDamage"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.maxPedFNCSpeedForMediumDamage = float.Parse(fallsNCollisions.Attributes["MaximumSpeedForMediumDamage"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.maxPedFNCSpeedForLargeDamage = float.Parse(fallsNCollisions.Attributes["MaximumSpeedForLargeDamage"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.pedFNCSmallBleedRate = float.Parse(fallsNCollisions.Attributes["SmallDamageBleedRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.pedFNCMediumBleedRate = float.Parse(fallsNCollisions.Attributes["MediumDamageBleedRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.pedFNCLargeBleedRate = float.Parse(fallsNCollisions.Attributes["LargeDamageBleedRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.pedFNCSmallBloodSizeMin = float.Parse(fallsNCollisions.Attributes["SmallDamageMinimumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.pedFNCSmallBloodSizeMax = float.Parse(fallsNCollisions.Attributes["SmallDamageMaximumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.pedFNCMediumBloodSizeMin = float.Parse(fallsNCollisions.Attributes["MediumDamageMinimumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.pedFNCMediumBloodSizeMax = float.Parse(fallsNCollisions.Attributes["MediumDamageMaximumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.pedFNCLargeBloodSizeMin = float.Parse(fallsNCollisions.Attributes["LargeDamageMinimumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					Main.pedFNCLargeBloodSizeMax = float.Parse(fallsNCollisions.Attributes["LargeDamageMaximumBloodSize"].Value, System.Globalization.CultureInfo.InvariantCulture);
 				}
-				foreach (object obj7 in xmlDocument.SelectNodes("//Weapons/Weapon"))
+				foreach (XmlNode weapon in xmlDocument.SelectNodes("//Weapons/Weapon"))
 				{
-					XmlNode xmlNode7 = (XmlNode)obj7;
 					Utils.WeaponHash wpnHash = (Utils.WeaponHash)0U;
 					try
 					{
 						// A Hash is first read as an enum name, then as a plain unsigned number,
 						// so weapons without a name in WeaponHash can still be listed by their
 						// numeric hash.
-						wpnHash = (Utils.WeaponHash)Enum.Parse(typeof(Utils.WeaponHash), xmlNode7.Attributes["Hash"].Value);
+						wpnHash = (Utils.WeaponHash)Enum.Parse(typeof(Utils.WeaponHash), weapon.Attributes["Hash"].Value);
 					}
 					catch
 					{
 						try
 						{
-							wpnHash = (Utils.WeaponHash)uint.Parse(xmlNode7.Attributes["Hash"].Value);
+							wpnHash = (Utils.WeaponHash)uint.Parse(weapon.Attributes["Hash"].Value);
 						}
 						catch
 						{
 							// When both parses fail, the entry is skipped.
-							GTA.UI.Notification.Show(xmlNode7.Attributes["Hash"].Value + " is not a valid weapon or is not currently supported by More Gore. Refer to the ReadMe for a guide on how to possibly add this weapon to the .xml yourself.", false);
+							GTA.UI.Notification.Show(weapon.Attributes["Hash"].Value + " is not a valid weapon or is not currently supported by More Gore. Refer to the ReadMe for a guide on how to possibly add this weapon to the .xml yourself.", false);
 							continue;
 						}
 					}
-					double item = double.Parse(xmlNode7.Attributes["BleedRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					float item2 = float.Parse(xmlNode7.Attributes["BloodSizeMinimum"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					float item3 = float.Parse(xmlNode7.Attributes["BloodSizeMaximum"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					double bleedRate = double.Parse(weapon.Attributes["BleedRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					float bloodSizeMin = float.Parse(weapon.Attributes["BloodSizeMinimum"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					float bloodSizeMax = float.Parse(weapon.Attributes["BloodSizeMaximum"].Value, System.Globalization.CultureInfo.InvariantCulture);
 					// The headshot bleed rate is read as a float and widened to double, so it
 					// carries float precision, unlike BleedRate.
-					double item4 = (double)float.Parse(xmlNode7.Attributes["HeadshotBleedRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					float item5 = float.Parse(xmlNode7.Attributes["HeadshotBloodSizeMinimum"].Value, System.Globalization.CultureInfo.InvariantCulture);
-					float item6 = float.Parse(xmlNode7.Attributes["HeadshotBloodSizeMaximum"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					double headshotBleedRate = float.Parse(weapon.Attributes["HeadshotBleedRate"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					float headshotBloodSizeMin = float.Parse(weapon.Attributes["HeadshotBloodSizeMinimum"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					float headshotBloodSizeMax = float.Parse(weapon.Attributes["HeadshotBloodSizeMaximum"].Value, System.Globalization.CultureInfo.InvariantCulture);
 					// Only the first entry per hash is kept; later duplicates in the file are
 					// ignored.
 					if (!weaponBleed.Any((Tuple<Utils.WeaponHash, double, double, float[], float[]> m) => m.Item1 == wpnHash))
 					{
 						// Stored size arrays hold exactly two values: index 0 is the minimum and
 						// index 1 the maximum.
-						float[] item7 = new float[]
+						float[] bloodSizes = new float[]
 						{
-							item2,
-							item3
+							bloodSizeMin,
+							bloodSizeMax
 						};
-						float[] item8 = new float[]
+						float[] headshotBloodSizes = new float[]
 						{
-							item5,
-							item6
+							headshotBloodSizeMin,
+							headshotBloodSizeMax
 						};
-						weaponBleed.Add(Tuple.Create<Utils.WeaponHash, double, double, float[], float[]>(wpnHash, item, item4, item7, item8));
+						weaponBleed.Add(Tuple.Create<Utils.WeaponHash, double, double, float[], float[]>(wpnHash, bleedRate, headshotBleedRate, bloodSizes, headshotBloodSizes));
 					}
 				}
 				// Reached only when every section parsed without throwing.
