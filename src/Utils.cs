@@ -275,49 +275,48 @@ namespace MoreGore
 		{
 			XmlDocument xmlDocument = new XmlDocument();
 			xmlDocument.Load("scripts/More Gore Settings.xml");
-			bool flag = false;
+			bool alreadyListed = false;
 			// Every matching entry is visited, so a hash listed twice shows the notice twice; the
 			// hash is compared as its enum name.
-			foreach (object obj in xmlDocument.SelectNodes("//Weapons/Weapon"))
+			foreach (XmlNode listedWeapon in xmlDocument.SelectNodes("//Weapons/Weapon"))
 			{
-				XmlNode xmlNode = (XmlNode)obj;
-				if (xmlNode.Attributes["Hash"].Value == weapon.ToString())
+				if (listedWeapon.Attributes["Hash"].Value == weapon.ToString())
 				{
-					flag = true;
+					alreadyListed = true;
 					GTA.UI.Notification.Show("Weapon already exists!", false);
 				}
 			}
-			if (!flag)
+			if (!alreadyListed)
 			{
 				try
 				{
-					XmlNode xmlNode2 = xmlDocument.SelectSingleNode("//Weapons");
+					XmlNode weapons = xmlDocument.SelectSingleNode("//Weapons");
 					// Parsing the name back into the enum turns an unnamed numeric value into an
 					// exception, which the catch below reports.
-					Utils.WeaponHash wHash = (Utils.WeaponHash)Enum.Parse(typeof(Utils.WeaponHash), weapon.ToString());
-					XmlNode xmlNode3 = xmlDocument.CreateElement("Weapon");
+					Enum.Parse(typeof(Utils.WeaponHash), weapon.ToString());
+					XmlNode newWeapon = xmlDocument.CreateElement("Weapon");
 					XmlAttribute xmlAttribute = xmlDocument.CreateAttribute("Hash");
 					xmlAttribute.Value = weapon.ToString();
-					xmlNode3.Attributes.Append(xmlAttribute);
+					newWeapon.Attributes.Append(xmlAttribute);
 					XmlAttribute xmlAttribute2 = xmlDocument.CreateAttribute("BleedRate");
 					xmlAttribute2.Value = "30";
-					xmlNode3.Attributes.Append(xmlAttribute2);
+					newWeapon.Attributes.Append(xmlAttribute2);
 					XmlAttribute xmlAttribute3 = xmlDocument.CreateAttribute("BloodSizeMinimum");
 					xmlAttribute3.Value = "0.05";
-					xmlNode3.Attributes.Append(xmlAttribute3);
+					newWeapon.Attributes.Append(xmlAttribute3);
 					XmlAttribute xmlAttribute4 = xmlDocument.CreateAttribute("BloodSizeMaximum");
 					xmlAttribute4.Value = "0.25";
-					xmlNode3.Attributes.Append(xmlAttribute4);
+					newWeapon.Attributes.Append(xmlAttribute4);
 					XmlAttribute xmlAttribute5 = xmlDocument.CreateAttribute("HeadshotBleedRate");
 					xmlAttribute5.Value = "70";
-					xmlNode3.Attributes.Append(xmlAttribute5);
+					newWeapon.Attributes.Append(xmlAttribute5);
 					XmlAttribute xmlAttribute6 = xmlDocument.CreateAttribute("HeadshotBloodSizeMinimum");
 					xmlAttribute6.Value = "0.2";
-					xmlNode3.Attributes.Append(xmlAttribute6);
+					newWeapon.Attributes.Append(xmlAttribute6);
 					XmlAttribute xmlAttribute7 = xmlDocument.CreateAttribute("HeadshotBloodSizeMaximum");
 					xmlAttribute7.Value = "0.45";
-					xmlNode3.Attributes.Append(xmlAttribute7);
-					xmlNode2.AppendChild(xmlNode3);
+					newWeapon.Attributes.Append(xmlAttribute7);
+					weapons.AppendChild(newWeapon);
 					// The notice names the player's currently held weapon, which can differ from
 					// the weapon argument.
 					GTA.UI.Notification.Show("~r~" + Game.Player.Character.Weapons.Current.Hash.ToString() + "~w~ has been added to More Gore Settings.xml! \r\nPlease wait a few seconds so More Gore Settings.xml can be reloaded.", false);
