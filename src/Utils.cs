@@ -3,7 +3,6 @@ using GTA.Math;
 using GTA.Native;
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -97,7 +96,7 @@ namespace MoreGore
 			// Healing is only offered when the player has a running wound timer or is below max
 			// health; a full-health player with no open wound always gets false, even with instant
 			// heal on.
-			if (Main.pedWoundBleedRateTimers.Any((KeyValuePair<Tuple<Ped, int, float[], float[]>, Stopwatch> m) => m.Key.Item1 == Game.Player.Character) || Game.Player.Character.Health < Game.Player.Character.MaxHealth)
+			if (Main.pedWoundBleedRateTimers.Any(m => m.Key.Item1 == Game.Player.Character) || Game.Player.Character.Health < Game.Player.Character.MaxHealth)
 			{
 				// Instant heal skips every posture check below, so the medkit can be used while
 				// aiming, falling, climbing or getting up.
@@ -131,9 +130,9 @@ namespace MoreGore
 		{
 			// Each lookup scans weaponBleed twice, once with Any and once with FirstOrDefault; the
 			// first matching entry wins, and LoadSettings only ever adds the first entry per hash.
-			if (weaponBleed.Any((Tuple<Utils.WeaponHash, double, double, float[], float[]> m) => m.Item1 == w))
+			if (weaponBleed.Any(m => m.Item1 == w))
 			{
-				return weaponBleed.FirstOrDefault((Tuple<Utils.WeaponHash, double, double, float[], float[]> m) => m.Item1 == w).Item2;
+				return weaponBleed.FirstOrDefault(m => m.Item1 == w).Item2;
 			}
 			// An unknown weapon, including hash 0, gives a bleed rate of 0.
 			return 0.0;
@@ -141,18 +140,18 @@ namespace MoreGore
 
 		public static double GetWeaponHeadshotBleedRate(this Utils.WeaponHash w)
 		{
-			if (weaponBleed.Any((Tuple<Utils.WeaponHash, double, double, float[], float[]> m) => m.Item1 == w))
+			if (weaponBleed.Any(m => m.Item1 == w))
 			{
-				return weaponBleed.FirstOrDefault((Tuple<Utils.WeaponHash, double, double, float[], float[]> m) => m.Item1 == w).Item3;
+				return weaponBleed.FirstOrDefault(m => m.Item1 == w).Item3;
 			}
 			return 0.0;
 		}
 
 		public static float[] GetBaseBleedSizes(this Utils.WeaponHash w)
 		{
-			if (weaponBleed.Any((Tuple<Utils.WeaponHash, double, double, float[], float[]> m) => m.Item1 == w))
+			if (weaponBleed.Any(m => m.Item1 == w))
 			{
-				return weaponBleed.FirstOrDefault((Tuple<Utils.WeaponHash, double, double, float[], float[]> m) => m.Item1 == w).Item4;
+				return weaponBleed.FirstOrDefault(m => m.Item1 == w).Item4;
 			}
 			// The fallback holds four values, while entries loaded from XML hold two (minimum,
 			// maximum); callers that read only indices 0 and 1 get 0.05 to 0.25 here.
@@ -167,9 +166,9 @@ namespace MoreGore
 
 		public static float[] GetHeadshotBleedSizes(this Utils.WeaponHash w)
 		{
-			if (weaponBleed.Any((Tuple<Utils.WeaponHash, double, double, float[], float[]> m) => m.Item1 == w))
+			if (weaponBleed.Any(m => m.Item1 == w))
 			{
-				return weaponBleed.FirstOrDefault((Tuple<Utils.WeaponHash, double, double, float[], float[]> m) => m.Item1 == w).Item5;
+				return weaponBleed.FirstOrDefault(m => m.Item1 == w).Item5;
 			}
 			// Headshot fallback: 0.1 to 0.2 in indices 0 and 1, repeated in 2 and 3.
 			return new float[]
@@ -188,11 +187,11 @@ namespace MoreGore
 		/// </summary>
 		public static Utils.WeaponHash GetLastWeaponDamagedBy(this Ped p)
 		{
-			foreach (Tuple<Utils.WeaponHash, double, double, float[], float[]> tuple in weaponBleed)
+			foreach (Tuple<Utils.WeaponHash, double, double, float[], float[]> entry in weaponBleed)
 			{
-				if (p.HasBeenDamagedBy((GTA.WeaponHash)tuple.Item1))
+				if (p.HasBeenDamagedBy((GTA.WeaponHash)entry.Item1))
 				{
-					return tuple.Item1;
+					return entry.Item1;
 				}
 			}
 			// 0 means no listed weapon has damaged the ped; an empty weaponBleed always gives 0.
@@ -239,8 +238,7 @@ namespace MoreGore
 		{
 			// The result lies in [min, max), e.g. min 0.05 and max 0.25 give 0.05 plus a fraction
 			// of 0.2.
-			double num = random.NextDouble() * (double)(max - min) + (double)min;
-			return (float)num;
+			return (float)(random.NextDouble() * (max - min) + min);
 		}
 
 		/// <summary>
@@ -511,9 +509,8 @@ namespace MoreGore
 			// Weapons come from WeaponHashForXMLCreation, a smaller list than WeaponHash, so items
 			// such as Ball, Flare or Parachute are absent from a fresh file and have to be added
 			// one at a time.
-			foreach (object obj in Enum.GetValues(typeof(Utils.WeaponHashForXMLCreation)))
+			foreach (Utils.WeaponHashForXMLCreation weaponHashForXMLCreation in Enum.GetValues(typeof(Utils.WeaponHashForXMLCreation)))
 			{
-				Utils.WeaponHashForXMLCreation weaponHashForXMLCreation = (Utils.WeaponHashForXMLCreation)obj;
 				XmlNode newChild7 = xmlDocument.CreateElement("Weapon");
 				XmlAttribute xmlAttribute48 = xmlDocument.CreateAttribute("Hash");
 				xmlAttribute48.Value = weaponHashForXMLCreation.ToString();
@@ -688,7 +685,7 @@ namespace MoreGore
 					float headshotBloodSizeMax = float.Parse(weapon.Attributes["HeadshotBloodSizeMaximum"].Value, System.Globalization.CultureInfo.InvariantCulture);
 					// Only the first entry per hash is kept; later duplicates in the file are
 					// ignored.
-					if (!weaponBleed.Any((Tuple<Utils.WeaponHash, double, double, float[], float[]> m) => m.Item1 == wpnHash))
+					if (!weaponBleed.Any(m => m.Item1 == wpnHash))
 					{
 						// Stored size arrays hold exactly two values: index 0 is the minimum and
 						// index 1 the maximum.
