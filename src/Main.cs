@@ -196,28 +196,28 @@ namespace MoreGore
 								{
 									if (vehicle.Speed <= maxVehSpeedForSmallDamage)
 									{
-										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(Utils.random.Next(0, smallDamage.Length)), 0, 1);
-										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(Utils.random.Next(0, smallDamage.Length)), 0, 1);
+										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, smallDamage[Utils.random.Next(0, smallDamage.Length)], 0, 1);
+										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, smallDamage[Utils.random.Next(0, smallDamage.Length)], 0, 1);
 										vehBloodSizes = new float[] { vehSmallBloodSizeMin, vehSmallBloodSizeMax };
 										vehBleedRate = vehSmallBleedRate;
 									}
 									else if (vehicle.Speed <= maxVehSpeedForMediumDamage && vehicle.Speed > maxVehSpeedForSmallDamage)
 									{
-										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)mediumDamage.GetValue(Utils.random.Next(0, mediumDamage.Length)), 0, 1);
+										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, mediumDamage[Utils.random.Next(0, mediumDamage.Length)], 0, 1);
 										vehBloodSizes = new float[] { vehMediumBloodSizeMin, vehMediumBloodSizeMax };
 										vehBleedRate = vehMediumBleedRate;
 									}
 									else if (vehicle.Speed <= maxVehSpeedForLargeDamage && vehicle.Speed > maxVehSpeedForMediumDamage)
 									{
-										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)largeDamage.GetValue(Utils.random.Next(0, largeDamage.Length)), 0, 1);
+										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, largeDamage[Utils.random.Next(0, largeDamage.Length)], 0, 1);
 										vehBloodSizes = new float[] { vehLargeBloodSizeMin, vehLargeBloodSizeMax };
 										vehBleedRate = vehLargeBleedRate;
 									}
 									else
 									{
-										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(Utils.random.Next(0, smallDamage.Length)), 0, 1);
-										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)mediumDamage.GetValue(Utils.random.Next(0, mediumDamage.Length)), 0, 1);
-										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)largeDamage.GetValue(Utils.random.Next(0, largeDamage.Length)), 0, 1);
+										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, smallDamage[Utils.random.Next(0, smallDamage.Length)], 0, 1);
+										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, mediumDamage[Utils.random.Next(0, mediumDamage.Length)], 0, 1);
+										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, largeDamage[Utils.random.Next(0, largeDamage.Length)], 0, 1);
 										Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, "Fall", 0, 1);
 										vehBloodSizes = new float[] { vehLargeBloodSizeMin, vehLargeBloodSizeMax };
 										vehBleedRate = vehLargeBleedRate;
@@ -330,28 +330,28 @@ namespace MoreGore
 						{
 							if (ped.Speed <= maxPedFNCSpeedForSmallDamage)
 							{
-								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(Utils.random.Next(0, smallDamage.Length)), 0, 1);
-								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(Utils.random.Next(0, smallDamage.Length)), 0, 1);
+								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, smallDamage[Utils.random.Next(0, smallDamage.Length)], 0, 1);
+								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, smallDamage[Utils.random.Next(0, smallDamage.Length)], 0, 1);
 								pedFNCBloodSizes = new float[] { pedFNCSmallBloodSizeMin, pedFNCSmallBloodSizeMax };
 								pedFNCBleedRate = pedFNCSmallBleedRate;
 							}
 							else if (ped.Speed <= maxPedFNCSpeedForMediumDamage && ped.Speed > maxPedFNCSpeedForSmallDamage)
 							{
-								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)mediumDamage.GetValue(Utils.random.Next(0, mediumDamage.Length)), 0, 1);
+								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, mediumDamage[Utils.random.Next(0, mediumDamage.Length)], 0, 1);
 								pedFNCBloodSizes = new float[] { pedFNCMediumBloodSizeMin, pedFNCMediumBloodSizeMax };
 								pedFNCBleedRate = pedFNCMediumBleedRate;
 							}
 							else if(ped.Speed <= maxPedFNCSpeedForLargeDamage && ped.Speed > maxPedFNCSpeedForMediumDamage)
 							{
-								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)largeDamage.GetValue(Utils.random.Next(0, largeDamage.Length)), 0, 1);
+								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, largeDamage[Utils.random.Next(0, largeDamage.Length)], 0, 1);
 								pedFNCBloodSizes = new float[] { pedFNCLargeBloodSizeMin, pedFNCLargeBloodSizeMax};
 								pedFNCBleedRate = pedFNCLargeBleedRate;
 							}
 							else
 							{
-								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(Utils.random.Next(0, smallDamage.Length)), 0, 1);
-								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)mediumDamage.GetValue(Utils.random.Next(0, mediumDamage.Length)), 0, 1);
-								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)largeDamage.GetValue(Utils.random.Next(0, largeDamage.Length)), 0, 1);
+								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, smallDamage[Utils.random.Next(0, smallDamage.Length)], 0, 1);
+								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, mediumDamage[Utils.random.Next(0, mediumDamage.Length)], 0, 1);
+								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, largeDamage[Utils.random.Next(0, largeDamage.Length)], 0, 1);
 								Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, "Fall", 0, 1);
 
 								pedFNCBloodSizes = new float[] { pedFNCLargeBloodSizeMin, pedFNCLargeBloodSizeMax };
@@ -446,12 +446,12 @@ namespace MoreGore
 					{
 						if (expWeapons.Contains(ped.GetLastWeaponDamagedBy()))
 						{
-							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(Utils.random.Next(0, smallDamage.Length)), 0, 1);
-							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(Utils.random.Next(0, smallDamage.Length)), 0, 1);
-							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)smallDamage.GetValue(Utils.random.Next(0, smallDamage.Length)), 0, 1);
-							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)mediumDamage.GetValue(Utils.random.Next(0, mediumDamage.Length)), 0, 1);
-							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)mediumDamage.GetValue(Utils.random.Next(0, mediumDamage.Length)), 0, 1);
-							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, (string)largeDamage.GetValue(Utils.random.Next(0, largeDamage.Length)), 0, 1);
+							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, smallDamage[Utils.random.Next(0, smallDamage.Length)], 0, 1);
+							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, smallDamage[Utils.random.Next(0, smallDamage.Length)], 0, 1);
+							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, smallDamage[Utils.random.Next(0, smallDamage.Length)], 0, 1);
+							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, mediumDamage[Utils.random.Next(0, mediumDamage.Length)], 0, 1);
+							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, mediumDamage[Utils.random.Next(0, mediumDamage.Length)], 0, 1);
+							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, largeDamage[Utils.random.Next(0, largeDamage.Length)], 0, 1);
 							Function.Call(Hash.APPLY_PED_DAMAGE_PACK, ped, "Explosion_Large", 0, 1);
 						}
 
@@ -689,7 +689,7 @@ namespace MoreGore
 							// are dropped.
 							if (woundedPedAndBone.Item1.Health >= woundedPedAndBone.Item1.MaxHealth)
 							{
-								if (pedWoundBleedRateTimers.Any(m => woundedPedAndBone.Item1 == woundedPedAndBone.Item1))
+								if (pedWoundBleedRateTimers.Any(m => m.Key.Item1 == woundedPedAndBone.Item1))
 								{
 									if (!pedsToRemove.Contains(woundedPedAndBone.Item1))
 									{
