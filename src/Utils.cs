@@ -343,26 +343,26 @@ namespace MoreGore
 		public static void CreateSettings()
 		{
 			XmlDocument xmlDocument = new XmlDocument();
-			XmlNode xmlNode = xmlDocument.CreateElement("MoreGore");
-			xmlDocument.AppendChild(xmlNode);
-			XmlNode xmlNode2 = xmlDocument.CreateElement("Options");
-			xmlNode.AppendChild(xmlNode2);
-			XmlNode xmlNode3 = xmlDocument.CreateElement("Weapons");
-			xmlNode.AppendChild(xmlNode3);
+			XmlNode root = xmlDocument.CreateElement("MoreGore");
+			xmlDocument.AppendChild(root);
+			XmlNode options = xmlDocument.CreateElement("Options");
+			root.AppendChild(options);
+			XmlNode weapons = xmlDocument.CreateElement("Weapons");
+			root.AppendChild(weapons);
 			XmlNode newChild = xmlDocument.CreateElement("Healing");
 			XmlAttribute xmlAttribute = xmlDocument.CreateAttribute("PlayerHealKey");
 			xmlAttribute.Value = "H";
 			newChild.Attributes.Append(xmlAttribute);
 			// Healing is appended to Options more than once; AppendChild on a node that is already
 			// a child moves it, so Options still holds a single Healing element.
-			xmlNode2.AppendChild(newChild);
+			options.AppendChild(newChild);
 			XmlAttribute xmlAttribute2 = xmlDocument.CreateAttribute("PlayerHealButtonModifier");
 			xmlAttribute2.Value = "DPadRight";
 			newChild.Attributes.Append(xmlAttribute2);
 			XmlAttribute xmlAttribute3 = xmlDocument.CreateAttribute("PlayerHealButton");
 			xmlAttribute3.Value = "A";
 			newChild.Attributes.Append(xmlAttribute3);
-			xmlNode2.AppendChild(newChild);
+			options.AppendChild(newChild);
 			XmlAttribute xmlAttribute4 = xmlDocument.CreateAttribute("PlayerHealAmount");
 			xmlAttribute4.Value = "0.12";
 			newChild.Attributes.Append(xmlAttribute4);
@@ -372,7 +372,7 @@ namespace MoreGore
 			XmlAttribute xmlAttribute6 = xmlDocument.CreateAttribute("CanPlayerRegenHealth");
 			xmlAttribute6.Value = "False";
 			newChild.Attributes.Append(xmlAttribute6);
-			xmlNode2.AppendChild(newChild);
+			options.AppendChild(newChild);
 			XmlAttribute xmlAttribute7 = xmlDocument.CreateAttribute("InstantHeal");
 			xmlAttribute7.Value = "False";
 			newChild.Attributes.Append(xmlAttribute7);
@@ -392,7 +392,7 @@ namespace MoreGore
 			XmlAttribute xmlAttribute12 = xmlDocument.CreateAttribute("CanPlayerBleed");
 			xmlAttribute12.Value = "True";
 			newChild2.Attributes.Append(xmlAttribute12);
-			xmlNode2.AppendChild(newChild2);
+			options.AppendChild(newChild2);
 			XmlNode newChild3 = xmlDocument.CreateElement("BloodAppearance");
 			XmlAttribute xmlAttribute13 = xmlDocument.CreateAttribute("Red");
 			xmlAttribute13.Value = "50";
@@ -409,7 +409,7 @@ namespace MoreGore
 			XmlAttribute xmlAttribute17 = xmlDocument.CreateAttribute("Timeout");
 			xmlAttribute17.Value = "20";
 			newChild3.Attributes.Append(xmlAttribute17);
-			xmlNode2.AppendChild(newChild3);
+			options.AppendChild(newChild3);
 			XmlNode newChild4 = xmlDocument.CreateElement("BleedOut");
 			XmlAttribute xmlAttribute18 = xmlDocument.CreateAttribute("HealthLossRate");
 			xmlAttribute18.Value = "0.175";
@@ -417,7 +417,7 @@ namespace MoreGore
 			XmlAttribute xmlAttribute19 = xmlDocument.CreateAttribute("PlayerHealthLossRate");
 			xmlAttribute19.Value = "0.175";
 			newChild4.Attributes.Append(xmlAttribute19);
-			xmlNode2.AppendChild(newChild4);
+			options.AppendChild(newChild4);
 			XmlNode newChild5 = xmlDocument.CreateElement("Vehicles");
 			XmlAttribute xmlAttribute20 = xmlDocument.CreateAttribute("MinimumSpeed");
 			xmlAttribute20.Value = "15";
@@ -461,7 +461,7 @@ namespace MoreGore
 			XmlAttribute xmlAttribute33 = xmlDocument.CreateAttribute("LargeDamageMaximumBloodSize");
 			xmlAttribute33.Value = "0.95";
 			newChild5.Attributes.Append(xmlAttribute33);
-			xmlNode2.AppendChild(newChild5);
+			options.AppendChild(newChild5);
 			XmlNode newChild6 = xmlDocument.CreateElement("FallsNCollisions");
 			XmlAttribute xmlAttribute34 = xmlDocument.CreateAttribute("MinimumSpeed");
 			xmlAttribute34.Value = "15";
@@ -505,35 +505,35 @@ namespace MoreGore
 			XmlAttribute xmlAttribute47 = xmlDocument.CreateAttribute("LargeDamageMaximumBloodSize");
 			xmlAttribute47.Value = "0.55";
 			newChild6.Attributes.Append(xmlAttribute47);
-			xmlNode2.AppendChild(newChild6);
+			options.AppendChild(newChild6);
 			// Weapons come from WeaponHashForXMLCreation, a smaller list than WeaponHash, so items
 			// such as Ball, Flare or Parachute are absent from a fresh file and have to be added
 			// one at a time.
 			foreach (Utils.WeaponHashForXMLCreation weaponHashForXMLCreation in Enum.GetValues(typeof(Utils.WeaponHashForXMLCreation)))
 			{
-				XmlNode newChild7 = xmlDocument.CreateElement("Weapon");
+				XmlNode newWeapon = xmlDocument.CreateElement("Weapon");
 				XmlAttribute xmlAttribute48 = xmlDocument.CreateAttribute("Hash");
 				xmlAttribute48.Value = weaponHashForXMLCreation.ToString();
-				newChild7.Attributes.Append(xmlAttribute48);
+				newWeapon.Attributes.Append(xmlAttribute48);
 				XmlAttribute xmlAttribute49 = xmlDocument.CreateAttribute("BleedRate");
 				xmlAttribute49.Value = "30";
-				newChild7.Attributes.Append(xmlAttribute49);
+				newWeapon.Attributes.Append(xmlAttribute49);
 				XmlAttribute xmlAttribute50 = xmlDocument.CreateAttribute("BloodSizeMinimum");
 				xmlAttribute50.Value = "0.05";
-				newChild7.Attributes.Append(xmlAttribute50);
+				newWeapon.Attributes.Append(xmlAttribute50);
 				XmlAttribute xmlAttribute51 = xmlDocument.CreateAttribute("BloodSizeMaximum");
 				xmlAttribute51.Value = "0.25";
-				newChild7.Attributes.Append(xmlAttribute51);
+				newWeapon.Attributes.Append(xmlAttribute51);
 				XmlAttribute xmlAttribute52 = xmlDocument.CreateAttribute("HeadshotBleedRate");
 				xmlAttribute52.Value = "70";
-				newChild7.Attributes.Append(xmlAttribute52);
+				newWeapon.Attributes.Append(xmlAttribute52);
 				XmlAttribute xmlAttribute53 = xmlDocument.CreateAttribute("HeadshotBloodSizeMinimum");
 				xmlAttribute53.Value = "0.2";
-				newChild7.Attributes.Append(xmlAttribute53);
+				newWeapon.Attributes.Append(xmlAttribute53);
 				XmlAttribute xmlAttribute54 = xmlDocument.CreateAttribute("HeadshotBloodSizeMaximum");
 				xmlAttribute54.Value = "0.45";
-				newChild7.Attributes.Append(xmlAttribute54);
-				xmlNode3.AppendChild(newChild7);
+				newWeapon.Attributes.Append(xmlAttribute54);
+				weapons.AppendChild(newWeapon);
 			}
 			using (XmlWriter writer = XmlWriter.Create("scripts/More Gore Settings.xml", new XmlWriterSettings
 			{
